@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace DeepL.Models.ABExperimentation
+{
+    public interface IABManageExperiments
+    {
+        Task RpcReady { get; }
+    }
+}

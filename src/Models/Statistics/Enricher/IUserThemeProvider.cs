@@ -1,0 +1,7 @@
+namespace DeepL.Models.Statistics.Enricher
+{
+    public interface IUserThemeProvider
+    {
+        UserUiTheme UserUiTheme { get; }
+    }
+}

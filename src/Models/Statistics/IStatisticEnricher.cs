@@ -1,0 +1,12 @@
+namespace DeepL.Models.Statistics
+{
+    public interface IStatisticEnricher
+    {
+        void Enrich(Statistic statistic);
+    }
+
+    public interface IStatisticSender
+    {
+        void SendStatistic(Statistic statistic);
+    }
+}

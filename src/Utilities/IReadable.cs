@@ -1,0 +1,7 @@
+namespace DeepL.Utilities
+{
+    public interface IReadable<T>
+    {
+        T Value { get; }
+    }
+}
