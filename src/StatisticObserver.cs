@@ -64,6 +64,7 @@ namespace DeepL.ViewModels.Statistics
             isDisposed = true;
             using (opened as IDisposable)
             using (closed as IDisposable)
+            using (disposables)
             {
             }
         }
