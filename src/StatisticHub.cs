@@ -1,7 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
-using System.Reactive.Subjects;
 using DeepL.Models.ABExperimentation;
 using DeepL.Models.Statistics;
 using DeepL.Utilities.Events;
@@ -27,24 +27,37 @@ namespace DeepL.ViewModels.Statistics
             events = eventObserver.Observe<Statistic>();
             this.statisticSender = statisticSender;
             this.statisticEnricher = statisticEnricher;
-            // Buffers every statistic from the start so events raised before the experiment
-            // service is ready are replayed to OnStatistic once it is.
-            var statisticEvents = new ReplaySubject<Statistic>();
+            // Holds every statistic raised before the experiment service is ready; they are sent in
+            // order once it is, and none is kept after that.
+            var heldStatistics = new Queue<Statistic>();
+            var isReady = false;
             
-            // Sending is subscribed only after RpcReady completes; until then nothing leaves the
+            // Sending starts only after RpcReady completes; until then nothing leaves the
             // client.
             abManageExperiments.RpcReady
                 .ContinueWith(_ =>
                 {
                     logger.Info("[{Sender}] Starting to send statistics", nameof(StatisticHub));
                     
-                    statisticEvents.Subscribe(OnStatistic)
-                        .DisposeLaterBy(compositeDisposable);
+                    lock (heldStatistics)
+                    {
+                        while (heldStatistics.Count > 0)
+                        {
+                            OnStatistic(heldStatistics.Dequeue());
+                        }
+                        isReady = true;
+                    }
                 });
 
-            // Hooked up after the continuation is registered, but the replay subject keeps order
-            // either way.
-            events.Subscribe(statisticEvents)
+            // Hooked up after the continuation is registered, but the lock keeps order either way.
+            events.Subscribe(statistic =>
+                {
+                    lock (heldStatistics)
+                    {
+                        if (isReady) OnStatistic(statistic);
+                        else heldStatistics.Enqueue(statistic);
+                    }
+                })
                 .DisposeLaterBy(compositeDisposable);
             
         }

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reactive;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using DeepL.Models.ABExperimentation;
@@ -65,6 +66,31 @@ namespace DeepL.Tests.Windows.ViewModels.Statistics
             Assert.Equal(new[] { first, last }, sent);
             Assert.Equal(new[] { first, last }, enriched);
             Assert.Single(logged);
+        }
+
+        [Fact]
+        public void HubKeepsNoStatisticOnceReady()
+        {
+            using var hub = CreateHub();
+            var held = PublishUnmarked();
+            ready.SetResult();
+            bus.Publish(new Statistic { ShouldBeSent = true });
+            WaitUntilSent(1);
+            var live = PublishUnmarked();
+
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+
+            Assert.False(held.IsAlive);
+            Assert.False(live.IsAlive);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private WeakReference PublishUnmarked()
+        {
+            var statistic = new Statistic();
+            bus.Publish(statistic);
+            return new WeakReference(statistic);
         }
 
         [Fact]
