@@ -18,9 +18,7 @@ namespace DeepL.ViewModels.Statistics
 
         public void Enrich(Statistic statistic)
         {
-            var resolutionInformation = GetResolutionInformation();
-
-            statistic.ClientInformation.ResolutionInformation = resolutionInformation;
+            statistic.ClientInformation.ResolutionInformation = GetResolutionInformation();
         }
 
         /// <summary>
