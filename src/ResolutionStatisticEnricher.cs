@@ -2,7 +2,6 @@ using System;
 using DeepL.Models.Statistics;
 using DeepL.Utilities.Geometry;
 using JetBrains.Annotations;
-using Size = DeepL.Utilities.Geometry.Size;
 
 namespace DeepL.ViewModels.Statistics
 {
